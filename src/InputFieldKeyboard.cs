@@ -31,6 +31,7 @@ public class InputFieldKeyboard : MonoBehaviour
 
 	public void LateUpdate()
 	{
+		panelTransform.position = IsAnyInputFieldFocused() ? panelOpen.position : (Vector3)panelOriginalPosition;
 	}
 
 	private bool IsAnyInputFieldFocused()

@@ -357,7 +357,7 @@ namespace RalroLix.Helpers
         /// </summary>
         public AudioClip ReturnRandomMusicClip ()
         {
-            return musicClips [ Random . Range ( 0, musicClips . Count )];
+            return musicClips [ UnityEngine.Random . Range ( 0, musicClips . Count )];
         }
         
         public AudioClip ReturnMusicClipByIndex (int index = 0)

@@ -11,19 +11,17 @@ namespace RalroLix.Helpers {
 				Debug.LogWarning("ModularCLass.TakeAction null parameter");
 				return;
 			}
-			TakeAction<IModular, IAction>(modularClass, action);
+			action((IAction)(object)modularClass);
 		}
 		public static void Iterate<IModular, TAction>(this IList<IModular> list, Func<bool> condition, Action<TAction> taction)
 		{
+			if (list == null)
+			{
+				Debug.LogWarning("null list");
+				return;
+			}
 			lock (list)
 			{
-				// The lock on the list comes before this check, so a null list throws at the lock
-				// and never reaches the warning.
-				if (list == null)
-				{
-					Debug.LogWarning("null list");
-					return;
-				}
 				foreach (IModular item in list)
 				{
 					if (item == null)

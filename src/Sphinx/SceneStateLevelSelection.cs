@@ -349,6 +349,16 @@ namespace RalroLix.Sphinx
                    description == settings.backButton ? new MenuEvent(BackButtonClicked) : null;
         }
 
+        protected override MenuEventString ReturnMenuEventStringMethod(string description)
+        {
+            return null;
+        }
+
+        protected override MenuEvent ReturnMenuEventIndexMethod(int index)
+        {
+            return null;
+        }
+
         /// <summary>
         /// Every int button event is taken as a level id, whatever the parameter.
         /// </summary>

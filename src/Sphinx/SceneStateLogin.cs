@@ -334,6 +334,16 @@ namespace RalroLix.Sphinx
                    description == settings.backButton ? new MenuEvent(BackButtonClicked) : null;
         }
 
+        protected override MenuEventString ReturnMenuEventStringMethod(string description)
+        {
+            return null;
+        }
+
+        protected override MenuEvent ReturnMenuEventIndexMethod(int index)
+        {
+            return null;
+        }
+
         protected override MenuEventInt ReturnMenuEventIntMethod(int parameter)
         {
             if (settings.debugOn)

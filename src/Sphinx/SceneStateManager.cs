@@ -150,6 +150,10 @@ namespace RalroLix.Sphinx
 
         public void DropDownListItem(int index)
         {
+            if (currentStateHandler != null)
+            {
+                currentStateHandler.IndexValueChanged(index);
+            }
         }
 
         public void PlayerEvents(string eventDescription, params object[] values)

@@ -163,5 +163,20 @@ namespace RalroLix.Sphinx
                    description == settings.noButton ? new MenuEvent(NoButtonClicked) :
                    description == settings.exitButton ? new MenuEvent(ExitButtonClicked) : null;
         }
+
+        protected override MenuEventString ReturnMenuEventStringMethod(string description)
+        {
+            return null;
+        }
+
+        protected override MenuEvent ReturnMenuEventIndexMethod(int index)
+        {
+            return null;
+        }
+
+        protected override MenuEventInt ReturnMenuEventIntMethod(int parameter)
+        {
+            return null;
+        }
     }
 }

@@ -1,0 +1,6 @@
+namespace RalroLix.Helpers
+{
+    public interface IReport
+    {
+    }
+}

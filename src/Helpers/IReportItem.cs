@@ -1,0 +1,7 @@
+namespace RalroLix.Helpers
+{
+    public interface IReportItem
+    {
+        object[] ReturnValues();
+    }
+}

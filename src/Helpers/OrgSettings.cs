@@ -1,0 +1,9 @@
+using System;
+
+namespace RalroLix.Helpers
+{
+    [Serializable]
+    public class OrgSettings
+    {
+    }
+}
