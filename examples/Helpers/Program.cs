@@ -193,7 +193,7 @@ namespace RalroLix.Examples.Helpers
             Console.WriteLine("== character generator");
             string drawn = new string(Enumerable.Range(0, 24).Select(i => CharacterGenerator.RandomCharacter()).ToArray());
             List<char> pool = CharacterGenerator.characterPool;
-            Console.WriteLine("pool of " + pool.Count + ": E x" + pool.Count(c => c == 'E') + ", T x" + pool.Count(c => c == 'T') + ", Q x" + pool.Count(c => c == 'Q') + "; drawn " + drawn);
+            Console.WriteLine("pool of " + pool.Count + ": e x" + pool.Count(c => c == 'e') + ", t x" + pool.Count(c => c == 't') + ", q x" + pool.Count(c => c == 'q') + "; drawn " + drawn);
         }
 
         static void Lessons()

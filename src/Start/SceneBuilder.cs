@@ -56,12 +56,12 @@ namespace RalroLix.Start
             menuEvents = Bind(managers.AddComponent<MenuEvents>());
 
             BuildBackground(helpers, game, states.sceneStateCollectionSettings.mainPanel);
+            BuildPlay(states.sceneStatePlaySettings);
 
             Transform menu = Bind(Child(null, "Menu").AddComponent<MenuManager>()).transform;
             BuildLogin(menu, states.sceneStateLoginSettings);
             BuildIntro(menu, states.sceneStateIntroSettings);
             BuildLevelSelection(menu, states.sceneStateLevelSelectionSettings, game);
-            BuildPlay(menu, states.sceneStatePlaySettings);
             BuildOptions(menu, states.sceneStateOptionsSettings);
             BuildResults(menu, states.sceneStateResultsSettings);
             BuildCollection(menu, states.sceneStateCollectionSettings);
@@ -87,9 +87,11 @@ namespace RalroLix.Start
                 startingMaterial = new Material { name = "grayscale" },
                 collectionPanel = collectionPanel
             };
+            // The title and description are drawn on the picture, so they hide with it.
             background.backgroundImage = Add<Image>(root, "backgroundImage", false);
-            background.titleTxt = Text(root, "titleTxt", false);
-            background.scrollGUI = Scroll(root, "descriptionScroll", null);
+            Transform picture = background.backgroundImage.transform;
+            background.titleTxt = Text(picture, "titleTxt", false);
+            background.scrollGUI = Scroll(picture, "descriptionScroll", null);
             background.descriptionTxt = Text(background.scrollGUI.content.transform, "descriptionTxt", false);
             background.backButton = Button(root, "backButton", background.BackButtonClicked).gameObject;
             background.collectionButton = Button(root, "collectionButton", background.CollectionButtonClicked).gameObject;
@@ -195,9 +197,14 @@ namespace RalroLix.Start
             Button(difficultyPanel.transform, "closeButton", difficultyPanel.CloseButtonClicked);
         }
 
-        static void BuildPlay(Transform menu, SceneStatePlay.Settings play)
+        /// <summary>
+        /// PlayManager shows and hides its panel itself and no state opens it through MenuManager,
+        /// so the panel sits outside the menu. Inside it, SceneStatePlay.OnStateExit would hide it on
+        /// the way to options, and nothing shows it again on resume.
+        /// </summary>
+        static void BuildPlay(SceneStatePlay.Settings play)
         {
-            Transform playPanel = Panel(menu, play.mainPanel);
+            Transform playPanel = Panel(null, play.mainPanel);
             PlayManager playManager = Bind(playPanel.gameObject.AddComponent<PlayManager>());
             playManager.playPanel = playPanel.GetComponent<MenuPanel>();
             MenuButtons(playPanel, play.optionsButton);
@@ -411,11 +418,11 @@ namespace RalroLix.Start
         }
 
         /// <summary>
-        /// A menu panel, inactive until a state opens it.
+        /// A panel, inactive until the game opens it.
         /// </summary>
-        static Transform Panel(Transform menu, string name)
+        static Transform Panel(Transform parent, string name)
         {
-            GameObject panel = Child(menu, name, false);
+            GameObject panel = Child(parent, name, false);
             if (panel.GetComponent<MenuPanel>() == null)
             {
                 panel.AddComponent<MenuPanel>();
