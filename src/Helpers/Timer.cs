@@ -7,7 +7,7 @@ namespace RalroLix.Helpers
 {
     /// <summary>
     /// Level countdown in milliseconds of game time. It runs only while timerOn, activated and
-    /// started; at zero it stops and reports time-up to the play manager.
+    /// started, and not while the game is paused; at zero it stops and reports time-up to the play manager.
     /// </summary>
     public class Timer : MonoBehaviour
     {
@@ -19,16 +19,18 @@ namespace RalroLix.Helpers
         float remainingTime;
 
         PlayManager playManager;
+        StateManager stateManager;
 
         [Inject]
-        public void Construct(PlayManager playManager)
+        public void Construct(PlayManager playManager, StateManager stateManager)
         {
             this.playManager = playManager;
+            this.stateManager = stateManager;
         }
 
         void Update()
         {
-            if (!timerOn || !active || !running) return;
+            if (!timerOn || !active || !running || stateManager.Paused()) return;
 
             remainingTime -= Time.deltaTime * 1000f;
 

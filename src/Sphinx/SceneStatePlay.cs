@@ -73,6 +73,8 @@ namespace RalroLix.Sphinx
             // of restarting it.
             if (gameManager.gameSession.newGame)
                 StartNewGame();
+            else
+                playManager.ShowPlayPanel(true);
             }
 
         void StartNewGame()

@@ -56,9 +56,9 @@ namespace RalroLix.Start
             menuEvents = Bind(managers.AddComponent<MenuEvents>());
 
             BuildBackground(helpers, game, states.sceneStateCollectionSettings.mainPanel);
-            BuildPlay(states.sceneStatePlaySettings);
 
             Transform menu = Bind(Child(null, "Menu").AddComponent<MenuManager>()).transform;
+            BuildPlay(menu, states.sceneStatePlaySettings);
             BuildLogin(menu, states.sceneStateLoginSettings);
             BuildIntro(menu, states.sceneStateIntroSettings);
             BuildLevelSelection(menu, states.sceneStateLevelSelectionSettings, game);
@@ -197,14 +197,9 @@ namespace RalroLix.Start
             Button(difficultyPanel.transform, "closeButton", difficultyPanel.CloseButtonClicked);
         }
 
-        /// <summary>
-        /// PlayManager shows and hides its panel itself and no state opens it through MenuManager,
-        /// so the panel sits outside the menu. Inside it, SceneStatePlay.OnStateExit would hide it on
-        /// the way to options, and nothing shows it again on resume.
-        /// </summary>
-        static void BuildPlay(SceneStatePlay.Settings play)
+        static void BuildPlay(Transform menu, SceneStatePlay.Settings play)
         {
-            Transform playPanel = Panel(null, play.mainPanel);
+            Transform playPanel = Panel(menu, play.mainPanel);
             PlayManager playManager = Bind(playPanel.gameObject.AddComponent<PlayManager>());
             playManager.playPanel = playPanel.GetComponent<MenuPanel>();
             MenuButtons(playPanel, play.optionsButton);
