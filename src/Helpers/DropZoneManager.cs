@@ -4,8 +4,8 @@ using UnityEngine;
 namespace RalroLix.Helpers
 {
     /// <summary>
-    /// Decides what a drop does: a zone that takes drops keeps the item, which can be dragged on
-    /// only when the zone allows it; otherwise the item goes back to where it started.
+    /// Decides what a drop does: the zone keeps the item, which can be dragged on only when the
+    /// zone allows it.
     /// </summary>
     public class DropZoneManager : MonoBehaviour
     {
@@ -19,12 +19,6 @@ namespace RalroLix.Helpers
 
         public void ItemDroppedInZone(DragHandler dragHandler, DropZone dropZone, bool canDrag)
         {
-            if (!dropZone.settings.canDrop)
-            {
-                dragHandler.ReturnToStartParent();
-                return;
-            }
-
             dragHandler.SetParentZone(dropZone, false);
             dragHandler.active = canDrag;
 

@@ -122,7 +122,7 @@ namespace RalroLix.Start
             switch (verb)
             {
                 case "click":
-                    Selectable pressed = Find<Selectable>(name, s => (s is Button || s is Toggle) && s.IsInteractable());
+                    Selectable pressed = Find<Selectable>(name, s => (s is Button || s is Toggle) && s.IsInteractable() && !Covered(s.transform));
                     if (pressed == null)
                     {
                         return "no active button named " + name + "\n";
@@ -174,6 +174,26 @@ namespace RalroLix.Start
         {
             return SceneRoots().SelectMany(root => root.GetComponentsInChildren<T>())
                 .FirstOrDefault(c => c.gameObject.activeInHierarchy && usable(c) && ("/" + PathOf(c.transform)).EndsWith("/" + name));
+        }
+
+        /// <summary>
+        /// A transparent image drawn after the control (a later sibling of it or of a parent, such
+        /// as PlayManager's interaction blocker) takes the pointer first, as Unity's raycast would.
+        /// </summary>
+        static bool Covered(Transform t)
+        {
+            for (; t.parent != null; t = t.parent)
+            {
+                for (int i = t.GetSiblingIndex() + 1; i < t.parent.childCount; i++)
+                {
+                    Image image = t.parent.GetChild(i).GetComponent<Image>();
+                    if (image != null && image.gameObject.activeSelf && image.raycastTarget && image.sprite == null && image.GetComponent<Selectable>() == null)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;

@@ -164,8 +164,11 @@ namespace RalroLix.Start
                     level.unit = unit;
                     level.lessonTxt = Text(level.transform, "lessonTxt");
                     level.challengeTxt = Text(level.transform, "challengeTxt");
+                    // The scene's icons; a standard level swaps the status sprite for its difficulty's.
                     level.statusImage = Add<Image>(level.transform, "statusImage", false);
+                    level.statusImage.sprite = new Sprite { name = "completed" };
                     level.lockImage = Add<Image>(level.transform, "lockImage", false);
+                    level.lockImage.sprite = new Sprite { name = "lock" };
                     TextMeshProUGUI unlockCoins = Text(level.transform, "unlockCoins", false);
                     unlockCoins.text = game.levelManagerSettings.unlockLevelCoins.ToString();
                     level.unlockCoins = unlockCoins.gameObject;
