@@ -157,7 +157,7 @@ namespace RalroLix.Sphinx
             loginManager.activeUserData.coins += report.coins;
 
             //set event to update background if the level just completed was the last of collection
-            if (loginManager.activeUserData.LastLevelForCompletion())
+            if (win && loginManager.activeUserData.LastLevelForCompletion() && loginManager.activeUserData.ReturnLevelById(report.lessonId).status == LevelStatus.incomplete.ToString())
                 {
                 backgroundManager.completedCollectionForFirstTime = true;
                 }
