@@ -54,10 +54,6 @@ namespace Sphinx.Tests
             Assert.Contains("coinsTxt \"42\"", player.Do("click resultsPanel/okButton"));
         }
 
-        /// <summary>
-        /// Every level but the first is completed in the team's saved file, written before the
-        /// start in the game's own format (UserSavedData as SaveUtillity writes it).
-        /// </summary>
         [Fact]
         public void AlbumFillsWithCompletedLevelsAndTheLastOneOpensTheTreasure()
         {
@@ -73,10 +69,7 @@ namespace Sphinx.Tests
             Assert.Contains(string.Format(localization.Txt("complete-bonus"), 2, ""), screen);
             Assert.Contains("pageTxt \"1 ", player.Do("click prevPageButton", "wait 2"));
 
-            UserSavedData saved = new UserSavedData(0, "Default", 6, 3);
-            saved.levels.Skip(1).ToList().ForEach(level => { level.status = "completed"; level.locked = false; });
-            File.WriteAllText(Path.Combine(player.dataPath, "Default"), JsonConvert.SerializeObject(saved, Formatting.Indented));
-            player = player.Restart();
+            player = AllButLevel1Completed(player);
             screen = player.Do("click loginButton", "click playButton", "click collectionButton", "wait 1");
             Assert.Equal(3, screen.Split("picture [button]").Length - 1);
             Assert.DoesNotContain("showTreasureButton", screen);
@@ -98,6 +91,31 @@ namespace Sphinx.Tests
             Assert.Contains("treasurePanel", screen);
             Assert.DoesNotContain("exitTreasureButton", screen);
             Assert.Contains("exitTreasureButton", player.Do("wait 10"));
+        }
+
+        [Fact]
+        public void OnlyAWinOnTheLastIncompleteLevelOpensTheTreasure()
+        {
+            Player player = AllButLevel1Completed(new Player());
+            player.Do("click loginButton", "click playButton");
+            BackgroundManager backgroundManager = player.Get<BackgroundManager>();
+
+            Results(player, "lose", false, false, "medium", 0);
+            Assert.False(backgroundManager.completedCollectionForFirstTime);
+            Results(player, "win", false, false, "medium", 0);
+            Assert.True(backgroundManager.completedCollectionForFirstTime);
+        }
+
+        /// <summary>
+        /// Writes the team's saved file, in the game's own format (UserSavedData as SaveUtillity
+        /// writes it), with every level but the first completed, and starts again.
+        /// </summary>
+        static Player AllButLevel1Completed(Player player)
+        {
+            UserSavedData saved = new UserSavedData(0, "Default", 6, 3);
+            saved.levels.Skip(1).ToList().ForEach(level => { level.status = "completed"; level.locked = false; });
+            File.WriteAllText(Path.Combine(player.dataPath, "Default"), JsonConvert.SerializeObject(saved, Formatting.Indented));
+            return player.Restart();
         }
 
         /// <summary>
