@@ -95,6 +95,8 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, routine);
         }
 
+        public void StopAllCoroutines() { EngineHost.StopCoroutines(c => c.owner == this); }
+
         public void Invoke(string methodName, float time) { EngineHost.invokes.Add(new EngineHost.PendingInvoke(this, methodName, EngineHost.time + time, Time.frameCount + 1)); }
     }
 

@@ -14,9 +14,6 @@ namespace RalroLix.Helpers
     /// </summary>
     public static class Tools
     {
-        // The latest fade of each graphic; an older fade still running stops at its next step.
-        private static readonly Dictionary<Graphic, int> fades = new Dictionary<Graphic, int>();
-
         public static string LoadResourceTextAsset(string resourcePath, bool debugOn)
         {
             TextAsset textAsset = Resources.Load<TextAsset>(resourcePath);
@@ -102,21 +99,21 @@ namespace RalroLix.Helpers
 
         /// <summary>
         /// Fades the alpha of graphic.color (not the canvas renderer's, as Graphic.CrossFadeAlpha
-        /// does) over duration seconds. It is set at once when duration is not above
-        /// zero or the graphic is inactive, since an inactive object cannot run a coroutine.
+        /// does) over duration seconds, stopping a fade still running on it. It is set at once when
+        /// duration is not above zero or the graphic is inactive, since an inactive object cannot
+        /// run a coroutine.
         /// </summary>
         public static void CrossFadeAlphaFixed(this Graphic graphic, float alpha, float duration, bool ignoreTimeScale)
         {
-            int fade = fades.TryGetValue(graphic, out int lastFade) ? lastFade + 1 : 1;
-            fades[graphic] = fade;
+            graphic.StopAllCoroutines();
 
             if (duration <= 0f || !graphic.gameObject.activeInHierarchy)
                 graphic.color = SetColorAlpha(graphic.color, alpha);
             else
-                graphic.StartCoroutine(CrossFadeAlphaSeq(graphic, fade, alpha, duration, ignoreTimeScale));
+                graphic.StartCoroutine(CrossFadeAlphaSeq(graphic, alpha, duration, ignoreTimeScale));
         }
 
-        static IEnumerator CrossFadeAlphaSeq(Graphic graphic, int fade, float alpha, float duration, bool ignoreTimeScale)
+        static IEnumerator CrossFadeAlphaSeq(Graphic graphic, float alpha, float duration, bool ignoreTimeScale)
         {
             float startAlpha = graphic.color.a;
             float time = 0f;
@@ -124,9 +121,6 @@ namespace RalroLix.Helpers
             while (time < duration)
             {
                 yield return null;
-
-                if (fades[graphic] != fade)
-                    yield break;
 
                 time += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
                 graphic.color = SetColorAlpha(graphic.color, Mathf.Lerp(startAlpha, alpha, time / duration));
