@@ -127,7 +127,9 @@ namespace RalroLix.Sphinx
 
         /// <summary>
         /// The time-up check runs after the delay, so a timer that expires while answer feedback
-        /// plays still ends the level as a loss before another question is shown.
+        /// plays still ends the level as a loss before another question is shown. Both that
+        /// feedback and TimeUp lead here then; only the first ends the level, because EndGameSeq
+        /// sets newGame before its first wait.
         /// </summary>
         IEnumerator NextQuestionSeq(float delay)
             {
@@ -139,7 +141,8 @@ namespace RalroLix.Sphinx
             //return late if timer counter ends in G mode
             if (gameManager.gameSession.timeUp)
                 {
-                MainThreadDispatcher.StartCoroutine(EndGameSeq(settings.endGameDelay, CompleteCondition.lose));
+                if (!gameManager.gameSession.newGame)
+                    MainThreadDispatcher.StartCoroutine(EndGameSeq(settings.endGameDelay, CompleteCondition.lose));
                 }
             else
                 {

@@ -54,6 +54,36 @@ namespace Sphinx.Tests
             Assert.Contains("coinsTxt \"42\"", player.Do("click resultsPanel/okButton"));
         }
 
+        /// <summary>
+        /// Hard level, one right, then a wrong answer with 7 s left: the -5 s penalty runs the time
+        /// out while the wrong answer's feedback plays. 10 - 5 = 5 coins, +20% rounded up = +1.
+        /// </summary>
+        [Fact]
+        public void TimeRunningOutDuringAnswerFeedbackEndsTheLevelOnce()
+        {
+            Player player = new Player();
+            player.Do("click loginButton", "click playButton", "click level1", "click hardButton", "wait 2");
+            player.Do("click " + player.Answer(true), "wait 5");
+            player.Do("wait " + (player.Get<Timer>().ReturnRemainingTime() - 7000) / 1000f);
+            TextWriter stderr = Console.Error;
+            StringWriter log = new StringWriter();
+            Console.SetError(log);
+            string screen;
+            try
+            {
+                screen = player.Do("click " + player.Answer(false), "wait 8");
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+
+            Assert.Single(log.ToString().Split("Report:\n").Skip(1));
+            Assert.Contains("coinsCollected \"5\"\n      difficultyCoins \"1\"", screen);
+            Assert.Contains("coinsEarned \"6\"", screen);
+            AssertSaved(player, 6, "incomplete", null);
+        }
+
         [Fact]
         public void AlbumFillsWithCompletedLevelsAndTheLastOneOpensTheTreasure()
         {
