@@ -93,18 +93,25 @@ namespace Sphinx.Tests
         [Fact]
         public void ImageLifelineShowsTheQuestionsPictureOnlyWhereItHasOne()
         {
-            // Questions come in random order: leave and start again until the first has a picture.
+            // Questions come in random order: leave and start again until the first has no picture.
             Player player = StartLevel();
-            for (int tries = 0; tries < 40 && string.IsNullOrEmpty(player.Get<ContentManager>().selectedItem.helperImage); tries++)
+            ContentManager contentManager = player.Get<ContentManager>();
+            for (int tries = 0; tries < 40 && !string.IsNullOrEmpty(contentManager.selectedItem.helperImage); tries++)
+            {
+                player.Do("click optionsButton", "click exitLevelButton", "click yesButton", "click level1", "click mediumButton", "wait 2");
+            }
+
+            // At most four of level 1's six questions have no picture, so one of its five has one.
+            while (string.IsNullOrEmpty(contentManager.selectedItem.helperImage))
             {
                 Assert.DoesNotContain("image \"", player.screen);
-                player.Do("click optionsButton", "click exitLevelButton", "click yesButton", "click level1", "click mediumButton", "wait 2");
+                player.Do("click " + player.Answer(true), "wait 4");
             }
 
             Assert.Contains("image \"", player.screen);
             string screen = player.Do("click image", "click athena/confirmPanel/yesButton");
 
-            Assert.Contains("infoImage (" + player.Get<ContentManager>().selectedItem.helperImage + ")", screen);
+            Assert.Contains("infoImage (" + contentManager.selectedItem.helperImage + ")", screen);
             Assert.False(player.Get<GameManager>().gameSession.perfectLevel);
         }
 
