@@ -7,7 +7,7 @@ namespace RalroLix.Helpers
     /// <summary>
     /// A scroll that opens and closes its content. Toggle waits the delay plus the open or close
     /// duration, then reports the open state by name to callbackTarget (this GameObject when
-    /// unset).
+    /// unset). Hiding the scroll stops that wait; the toggle finishes at once when it shows again.
     /// </summary>
     public class ScrollGUI : MonoBehaviour
     {
@@ -24,6 +24,16 @@ namespace RalroLix.Helpers
         public GameObject callbackTarget;
         public bool isOpen;
 
+        IEnumerator toggleSeq;
+
+        void OnEnable()
+        {
+            if (toggleSeq != null)
+            {
+                StartCoroutine(toggleSeq);
+            }
+        }
+
         public void ToggleImmediate(bool open)
         {
             isOpen = open;
@@ -36,7 +46,8 @@ namespace RalroLix.Helpers
 
         public void Toggle(float delay, bool open, string callbackMethod = null)
         {
-            StartCoroutine(ToggleSeq(delay, open, callbackMethod));
+            toggleSeq = ToggleSeq(delay, open, callbackMethod);
+            StartCoroutine(toggleSeq);
         }
 
         IEnumerator ToggleSeq(float delay, bool open, string callbackMethod)

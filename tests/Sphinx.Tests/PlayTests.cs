@@ -144,6 +144,19 @@ namespace Sphinx.Tests
         }
 
         [Fact]
+        public void OptionsOpenedWhileTheQuestionScrollsInLeaveItsTextShownAfterResume()
+        {
+            Player player = new Player();
+            player.Do("click loginButton", "click playButton", "click level1", "click mediumButton", "wait 0.1");
+            string question = player.Get<ContentManager>().selectedItem.questionText;
+            Assert.DoesNotContain("questionTxt", player.screen);
+
+            string screen = player.Do("click optionsButton", "click resumeButton", "wait 1");
+
+            Assert.Contains("questionTxt \"" + question + "\"", screen);
+        }
+
+        [Fact]
         public void OptionsDuringPlayChangeTheSoundAndExitTheLevel()
         {
             Player player = StartLevel();
