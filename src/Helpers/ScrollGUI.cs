@@ -7,7 +7,8 @@ namespace RalroLix.Helpers
     /// <summary>
     /// A scroll that opens and closes its content. Toggle waits the delay plus the open or close
     /// duration, then reports the open state by name to callbackTarget (this GameObject when
-    /// unset). Hiding the scroll stops that wait; the toggle finishes at once when it shows again.
+    /// unset). Hiding the scroll stops that wait; the toggle finishes at once when it shows again,
+    /// unless ToggleImmediate has set the scroll meanwhile.
     /// </summary>
     public class ScrollGUI : MonoBehaviour
     {
@@ -36,6 +37,7 @@ namespace RalroLix.Helpers
 
         public void ToggleImmediate(bool open)
         {
+            toggleSeq = null;
             isOpen = open;
 
             if (content != null)
