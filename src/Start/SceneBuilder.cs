@@ -147,7 +147,9 @@ namespace RalroLix.Start
             // LevelManager finds its units and levels below its rows, in hierarchy order.
             LevelManager levelManager = Bind(Add<LevelManager>(mainPanel, "levels"));
             levelManager.rows.Add(levelManager.transform);
-            levelManager.interactionBlocker = Child(levelManager.transform, "interactionBlocker", false);
+            // Drawn above the levels and the menu buttons and below the units' unlock panels (under
+            // holders named after their units), so while a panel shows only its own buttons answer.
+            levelManager.interactionBlocker = Add<Image>(mainPanel, "interactionBlocker", false).gameObject;
             int unitSize = game.contentManagerSettings.lockLevelsEvery;
             for (int unitId = 1; unitId <= game.contentManagerSettings.totalLevels / unitSize; unitId++)
             {
@@ -175,7 +177,7 @@ namespace RalroLix.Start
                     unit.levels.Add(level);
                 }
 
-                UnlockPanel unlockPanel = Add<UnlockPanel>(unit.transform, levelSelection.confirmPanel, false);
+                UnlockPanel unlockPanel = Add<UnlockPanel>(Child(mainPanel, unit.name).transform, levelSelection.confirmPanel, false);
                 unit.unlockPanel = unlockPanel;
                 unlockPanel.unit = unit;
                 unlockPanel.messageTxt = Text(unlockPanel.transform, "messageTxt");

@@ -38,6 +38,7 @@ namespace Sphinx.Tests
             PlayLevel(player, "level1", false);
             Assert.Contains("statusImage (completed-easy)", player.screen);
             Assert.Contains(localization.Txt("unlock-standard"), player.Do("click level3"));
+            Assert.StartsWith("no active button", player.Do("click level1"));
             player.Do("click unit1/unlockPanel/okButton");
             PlayLevel(player, "level2", false);
             Assert.Contains(localization.Txt("unlock-coins"), player.Do("click level3"));
