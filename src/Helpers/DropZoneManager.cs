@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 namespace RalroLix.Helpers
@@ -20,10 +21,20 @@ namespace RalroLix.Helpers
         public void ItemDroppedInZone(DragHandler dragHandler, DropZone dropZone, bool canDrag)
         {
             dragHandler.SetParentZone(dropZone, false);
-            dragHandler.active = canDrag;
+
+            // The drop comes before the handler's OnEndDrag, which does nothing for an inactive
+            // handler, so a locking zone locks the item only once the drag has ended.
+            if (!canDrag)
+                StartCoroutine(LockAfterDrag(dragHandler));
 
             if (settings.debugOn)
                 Debug.Log(dragHandler.gameObject.name + " dropped in " + dropZone.gameObject.name + (canDrag ? "" : ", locked"));
+        }
+
+        IEnumerator LockAfterDrag(DragHandler dragHandler)
+        {
+            yield return null;
+            dragHandler.active = false;
         }
     }
 }

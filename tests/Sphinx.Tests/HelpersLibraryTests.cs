@@ -34,7 +34,7 @@ namespace RalroLix.Tests
         }
 
         // A tray zone holding two draggable items, and a box zone that takes drops or not.
-        static (DropZone tray, DropZone box, DragHandler[] items) DragScene(bool boxTakesDrops)
+        static (DropZone tray, DropZone box, DragHandler[] items) DragScene(bool boxTakesDrops, bool boxLetsDrag = true)
         {
             GameObject canvas = Make("canvas");
             canvas.SetActive(false);
@@ -45,7 +45,7 @@ namespace RalroLix.Tests
             tray.gameObject.AddComponent<PlaceHolderParent>();
             tray.Init(manager, 1, default(ZoneType), new DropZone.Settings(true, true));
             DropZone box = Make("box", canvas.transform).AddComponent<DropZone>();
-            box.Init(manager, 2, default(ZoneType), new DropZone.Settings(boxTakesDrops, true));
+            box.Init(manager, 2, default(ZoneType), new DropZone.Settings(boxTakesDrops, boxLetsDrag));
             DragHandler[] items = new[] { "apple", "pear" }.Select(name =>
             {
                 GameObject go = Make(name, tray.transform);
@@ -95,6 +95,20 @@ namespace RalroLix.Tests
             Assert.True(items[0].active);
             Assert.Equal(new[] { "pear" }, Names(tray.transform));
             Assert.Equal(new[] { "DragHandlerSetPlaceHolder tray 0", "DragHandlerOnEndDrag apple" }, HelpersMessages.Received);
+        }
+
+        [Fact]
+        public void ZoneThatLetsNoDragKeepsTheImageAndEndsTheDragAsAnyZone()
+        {
+            var (tray, box, items) = DragScene(true, false);
+
+            DragAndDrop(items[0], box);
+
+            Assert.Equal(new[] { "pear" }, Names(tray.transform));
+            Assert.True(items[0].image.raycastTarget);
+            Assert.Equal(new[] { "DragHandlerSetPlaceHolder tray 0", "DragHandlerOnEndDrag apple" }, HelpersMessages.Received);
+            DragAndDrop(items[0], tray);
+            Assert.Same(box.transform, items[0].transform.parent);
         }
 
         [Fact]
