@@ -20,26 +20,18 @@ namespace Sphinx.Tests
             Player player = new Player();
             Localization localization = player.Get<Localization>();
             player.Do("click loginButton", "click playButton", "click level1", "click hardButton", "wait 2");
-            TextWriter stderr = Console.Error;
-            StringWriter log = new StringWriter();
-            Console.SetError(log);
-            string screen;
-            try
+            string log = Logged(() =>
             {
                 foreach (bool correct in new[] { true, false, true, true, true })
                 {
                     player.Do("click " + player.Answer(correct), "wait 5");
                 }
-                screen = player.screen;
-            }
-            finally
-            {
-                Console.SetError(stderr);
-            }
+            });
+            string screen = player.screen;
 
             Assert.Contains("title \"" + localization.Txt("finish") + "\"", screen);
             Assert.Contains("correctAnswers \"4\"\n      wrongAnswers \"1\"\n      coinsCollected \"35\"\n      difficultyCoins \"7\"\n        label \"" + localization.Txt("hard-difficulty-report") + "\"\n      coinsEarned \"42\"", screen);
-            JObject report = JObject.Parse(log.ToString().Split("Report:\n")[1].Split('\n')[0]);
+            JObject report = JObject.Parse(log.Split("Report:\n")[1].Split('\n')[0]);
             Assert.Equal("win", (string)report["report"]["completeCondition"]);
             Assert.Equal(42, (int)report["report"]["coins"]);
             AssertSaved(player, 42, "completed", "hard");
@@ -65,20 +57,10 @@ namespace Sphinx.Tests
             player.Do("click loginButton", "click playButton", "click level1", "click hardButton", "wait 2");
             player.Do("click " + player.Answer(true), "wait 5");
             player.Do("wait " + (player.Get<Timer>().ReturnRemainingTime() - 7000) / 1000f);
-            TextWriter stderr = Console.Error;
-            StringWriter log = new StringWriter();
-            Console.SetError(log);
-            string screen;
-            try
-            {
-                screen = player.Do("click " + player.Answer(false), "wait 8");
-            }
-            finally
-            {
-                Console.SetError(stderr);
-            }
+            string log = Logged(() => player.Do("click " + player.Answer(false), "wait 8"));
+            string screen = player.screen;
 
-            Assert.Single(log.ToString().Split("Report:\n").Skip(1));
+            Assert.Single(log.Split("Report:\n").Skip(1));
             Assert.Contains("coinsCollected \"5\"\n      difficultyCoins \"1\"", screen);
             Assert.Contains("coinsEarned \"6\"", screen);
             AssertSaved(player, 6, "incomplete", null);
@@ -202,6 +184,25 @@ namespace Sphinx.Tests
             gameManager.report.completeCondition = condition;
             player.Get<SceneStateManager>().ChangeState(SceneStates.results);
             return player.Do("show");
+        }
+
+        /// <summary>
+        /// What the game logs (to standard error) while play runs.
+        /// </summary>
+        static string Logged(Action play)
+        {
+            TextWriter stderr = Console.Error;
+            StringWriter log = new StringWriter();
+            Console.SetError(log);
+            try
+            {
+                play();
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            return log.ToString();
         }
 
         static void AssertSaved(Player player, int coins, string status, string difficulty)
