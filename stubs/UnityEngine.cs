@@ -98,6 +98,7 @@ namespace UnityEngine
         public void StopAllCoroutines() { EngineHost.StopCoroutines(c => c.owner == this); }
 
         public void Invoke(string methodName, float time) { EngineHost.invokes.Add(new EngineHost.PendingInvoke(this, methodName, EngineHost.time + time, Time.frameCount + 1)); }
+        public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => i.target == this && i.method == methodName); }
     }
 
     public class ScriptableObject : Object

@@ -43,6 +43,7 @@ namespace RalroLix.Helpers
             if ( questionAudioFile != null ) questionAudioFile = questionAudioFile . Trim ();
             if ( answerImageFile != null ) answerImageFile = answerImageFile . Trim ();
             if ( answerAudioFile != null ) answerAudioFile = answerAudioFile . Trim ();
+            if ( correctAnswer != null ) correctAnswer = correctAnswer . Trim ();
             
             if ( question != null )
             {

@@ -75,6 +75,7 @@ namespace RalroLix.Helpers
             this.id = id;
             this.zoneType = zoneType;
             this.rootTransform = rootTransform;
+            this.customCamera = customCamera;
             active = false;
         }
 

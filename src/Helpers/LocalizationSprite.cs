@@ -39,8 +39,8 @@ namespace RalroLix.Helpers
 
 		public void UpdateImageByLanguage(string language)
 		{
-			// Without an Image nothing is updated, even when a SpriteRenderer is present.
-			if(image != null){
+			// With neither an Image nor a SpriteRenderer nothing is updated.
+			if(image != null || spriteRenderer != null){
 				LocaleImageSet set = ReturnImageSet(language);
 				if(set != null){
 					UpdateImage(set.sprite);

@@ -77,7 +77,7 @@ namespace RalroLix.Sphinx
             // UpdateAlbumItemsSeq turns them back on.
             SetButtons(false, false);
 
-            SetActivePage(activePageIndex);
+            SetActivePage(0);
             }
 
 

@@ -47,14 +47,16 @@ namespace RalroLix.Sphinx
         }
 
         /// <summary>
-        /// Showing activates the object before the fade so the fade is visible. Hiding fades first
-        /// and deactivates after fadeDuration, so with zero duration the deactivation is still
-        /// deferred to a scheduled call.
+        /// Showing activates the object before the fade so the fade is visible, and cancels a
+        /// deactivation still pending from an earlier hide. Hiding fades first and deactivates
+        /// after fadeDuration, so with zero duration the deactivation is still deferred to a
+        /// scheduled call.
         /// </summary>
         public void Show(bool enable, float fadeDuration = 0)
         {
             if (enable)
             {
+                CancelInvoke("DeActivate");
                 gameObject.SetActive(enable);
 
                 if (answerButton != null)

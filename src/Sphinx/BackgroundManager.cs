@@ -281,7 +281,7 @@ namespace RalroLix.Sphinx
 
         void ShowButtonsDelayed(float delay, bool enable, bool inGame)
         {
-            animHelper.ActivateGameObjectsDelayed(delay, 0.0f, enable, gameObject, "ShowButtonCompleted", backButton);
+            animHelper.ActivateGameObjectsDelayed(delay, 0.0f, enable, gameObject, "ShowButtonCompleted", backButton, collectionButton);
         }
 
         public void ShowButtonCompleted()

@@ -118,8 +118,8 @@ namespace RalroLix.Sphinx
 
         public QuestionData SelectNextItem()
         {
-            // When the pool is empty, it is refilled only if recycling is on; otherwise callers
-            // get null and must stop asking.
+            // When the pool is empty, it is refilled only if recycling is on; otherwise, or when the
+            // level has no questions, callers get null and must stop asking.
             if (!remainingItems.Any())
             {
                 if (settings.recycleItems)
@@ -127,7 +127,7 @@ namespace RalroLix.Sphinx
                     if (settings.debugOn) Debug.Log("Recycling items");
                     RecycleQuestions();
                 }
-                else
+                if (!remainingItems.Any())
                 {
                     Debug.Log("No more items");
                     return null;

@@ -81,11 +81,11 @@ namespace RalroLix.Sphinx
 			if (slider != null)
 			{
 				slider.value = value;
-			}
 
-			if (settings.debugOn)
-			{
-				Debug.Log("Set Slider " + slider.gameObject.name + " value: " + value);
+				if (settings.debugOn)
+				{
+					Debug.Log("Set Slider " + slider.gameObject.name + " value: " + value);
+				}
 			}
 		}
 			

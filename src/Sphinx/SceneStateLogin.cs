@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using RalroLix.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -131,7 +132,7 @@ namespace RalroLix.Sphinx
 
         /// <summary>
         /// Empty names are skipped, so list positions can differ from user indexes whenever a
-        /// stored name is empty.
+        /// stored name is empty; the selected user index is turned into its list position here.
         /// </summary>
         public void PopulateDropDownList(CustomDropdownList dropDownList, int selectedIndex)
         {
@@ -149,7 +150,7 @@ namespace RalroLix.Sphinx
             dropDownList.AddItems(items);
 
             // Re-selecting the active team also pushes it to loginManager as the active user.
-            TeamSelect(selectedIndex);
+            TeamSelect(loginManager.ReturnUserNames().Take(selectedIndex).Count(user => !Tools.IsNullOrEmpty(user)));
         }
 
         public void TeamSelect(int teamNameIndex)
@@ -166,7 +167,8 @@ namespace RalroLix.Sphinx
                     Debug.Log("Selected team: " + teamName);
                 }
 
-                loginManager.SetActiveUser(teamNameIndex, teamName);
+                // teamNameIndex is a list position; names are unique, so the name gives the user index.
+                loginManager.SetActiveUser(Array.IndexOf(loginManager.ReturnUserNames(), teamName), teamName);
             }
         }
 

@@ -180,26 +180,24 @@ namespace RalroLix.Sphinx
                     {
                         item.speechBubble.UpdateText(localization.Txt(speechSet.speechSteps[stepCounters[currDescription]++].localizationKey));
                     }
-
-                    // Particles and audio sit inside the per-character branch, so a step naming
-                    // two characters spawns them and starts the sound twice.
-                    if (sequenceStep.particles.Any())
-                    {
-                        foreach (var particlePrefab in sequenceStep.particles)
-                        {
-                            PlayParticle(particlePrefab);
-                        }
-                    }
-
-                    if (sequenceStep.audioClip != null)
-                    {
-                        // Passing the already-incremented counter lets the sound loop stop as soon
-                        // as the next step begins.
-                        StartCoroutine(PlaySfxSeq(sequenceStep, speechCounter));
-                    }
                 }
             }
 
+            // Particles and audio play once per step, however many characters it names.
+            if (sequenceStep.particles.Any())
+            {
+                foreach (var particlePrefab in sequenceStep.particles)
+                {
+                    PlayParticle(particlePrefab);
+                }
+            }
+
+            if (sequenceStep.audioClip != null)
+            {
+                // Passing the already-incremented counter lets the sound loop stop as soon as the
+                // next step begins.
+                StartCoroutine(PlaySfxSeq(sequenceStep, speechCounter));
+            }
         }
 
         private void EnableCharacter(CharacterSet characterSet, bool enable)

@@ -90,7 +90,7 @@ namespace RalroLix.Sphinx
         public Level ReturnBonusLevel()
         {
             // The first bonus level in list order, or null when the unit has none.
-            return levels.FirstOrDefault(item => item.levelData.type == LevelType.bonus.ToString());
+            return levels.FirstOrDefault(item => item != null && item.levelData.type == LevelType.bonus.ToString());
         }
     }
 }

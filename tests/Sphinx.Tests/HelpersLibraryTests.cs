@@ -40,7 +40,10 @@ namespace RalroLix.Tests
             canvas.SetActive(false);
             DropZoneManager manager = canvas.AddComponent<DropZoneManager>();
             canvas.AddComponent<HelpersMessages>();
-            Camera camera = Make("camera", canvas.transform).AddComponent<Camera>();
+            // The handlers' own camera, which Camera.main does not find.
+            GameObject cameraObject = Make("camera");
+            cameraObject.SetActive(false);
+            Camera camera = cameraObject.AddComponent<Camera>();
             DropZone tray = Make("tray", canvas.transform).AddComponent<DropZone>();
             tray.gameObject.AddComponent<PlaceHolderParent>();
             tray.Init(manager, 1, default(ZoneType), new DropZone.Settings(true, true));
@@ -209,6 +212,17 @@ namespace RalroLix.Tests
             EngineHost.Frame(0f);
 
             Assert.Same(greek, image.sprite);
+
+            GameObject sign = Make("sign");
+            sign.SetActive(false);
+            SpriteRenderer spriteRenderer = sign.AddComponent<SpriteRenderer>();
+            LocalizationSprite signLocalized = sign.AddComponent<LocalizationSprite>();
+            signLocalized.imageSets.AddRange(localized.imageSets);
+            container.Inject(signLocalized);
+            sign.SetActive(true);
+            EngineHost.Frame(0f);
+
+            Assert.Same(greek, spriteRenderer.sprite);
         }
 
         [Fact]

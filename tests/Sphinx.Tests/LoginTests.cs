@@ -88,6 +88,18 @@ namespace Sphinx.Tests
         }
 
         [Fact]
+        public void AnEmptyStoredTeamNameShiftsNeitherTheSelectionNorTheSavedTeam()
+        {
+            Player player = new Player();
+            File.WriteAllText(Path.Combine(player.dataPath, "userList.json"), "{ \"users\": [ \"\", \"Default\", \"Lions\" ], \"activeUserIndex\": 1 }");
+            player = player.Restart();
+            Assert.Contains("selectedTeamTxt \"Default\"", player.screen);
+
+            player.Do("click teamList/Lions", "click loginButton");
+            Assert.Equal(2, (int)JObject.Parse(player.SavedFile("userList.json"))["activeUserIndex"]);
+        }
+
+        [Fact]
         public void NewTeamNameMustBeLongerThanTheMinimumOnceTrimmed()
         {
             Player player = new Player();

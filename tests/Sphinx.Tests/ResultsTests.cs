@@ -38,6 +38,7 @@ namespace Sphinx.Tests
 
             screen = player.Do("click resultsPanel/okButton", "wait 5");
             Assert.Contains("titleTxt \"" + localization.Txt("background-1-title") + "\"", screen);
+            Assert.Contains("\n  backButton [button]\n  collectionButton [button]", screen);
             Assert.Contains("levelSelectionPanel", player.Do("click Background/backButton"));
 
             screen = player.Do("click level1", "click hardButton", "wait 64");
