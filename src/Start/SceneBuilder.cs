@@ -16,7 +16,7 @@ namespace RalroLix.Start
     /// as the scene-state settings name them, with their inspector values, a ZenjectBinding for each
     /// component no installer binds, and the listeners the scene wires to its controls.
     /// </summary>
-    public static partial class SceneBuilder
+    public static class SceneBuilder
     {
         static MenuEvents menuEvents;
 
