@@ -37,13 +37,13 @@ public class InputFieldKeyboard : MonoBehaviour
 	private bool IsAnyInputFieldFocused()
 	{
 		bool result;
-		if (inputFields.Any<TMP_InputField>())
+		if (inputFields.Any())
 		{
 			// True when at least one listed field holds focus; an empty list gives false.
 			List<TMP_InputField> focusedFields = (from i in inputFields
 					where i.isFocused
-					select i).ToList<TMP_InputField>();
-			result = focusedFields.Any<TMP_InputField>();
+					select i).ToList();
+			result = focusedFields.Any();
 		}
 		else
 		{
@@ -62,7 +62,7 @@ public class InputFieldKeyboard : MonoBehaviour
 		if (panelTransform == null)
 		{
 			// With nothing assigned, this object's own transform is moved.
-			panelTransform = base.transform;
+			panelTransform = transform;
 		}
 	}
 }

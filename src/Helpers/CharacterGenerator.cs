@@ -70,7 +70,7 @@ namespace RalroLix.Helpers{
 		{
 			// Throws when the percentages have never been loaded, because the list is still null.
 			return (from item in characterPercentageList
-						select item.character).ToList<char>();
+						select item.character).ToList();
 		}
 
 		public class CharacterPercentage

@@ -89,12 +89,12 @@ namespace RalroLix.Helpers{
 
 		private bool GlossaryContainsKey(Dictionary<string, string> glossary, string key)
 		{
-			return (glossary != null) ? glossary.Where((KeyValuePair<string, string> t) => t.Key == key).Any<KeyValuePair<string, string>>() : false;
+			return (glossary != null) ? glossary.Where(t => t.Key == key).Any() : false;
 		}
 
 		private string TextFromKey(Dictionary<string, string> glossary, string key)
 		{
-			return (glossary != null) ? glossary.FirstOrDefault((KeyValuePair<string, string> t) => t.Key == key).Value : null;
+			return (glossary != null) ? glossary.FirstOrDefault(t => t.Key == key).Value : null;
 		}
 	}
 }

@@ -271,7 +271,7 @@ namespace RalroLix.Sphinx
         /// </summary>
         void HideWrongAnswers(int count)
         {
-            List<AnswerItem> enabledWrongAnswerItems = ReturnAllWrongEnabledAnswerItems().ToList();
+            List<AnswerItem> enabledWrongAnswerItems = ReturnAllWrongEnabledAnswerItems();
             List<AnswerItem> randomAnswerItems = new List<AnswerItem>();
             AnswerItem randomAnswerItem;
 
@@ -311,7 +311,7 @@ namespace RalroLix.Sphinx
 
         AnswerItem ReturnRandomWrongAnswerItem()
         {
-            List<AnswerItem> enabledWrongAnswerItems = ReturnAllWrongEnabledAnswerItems().ToList();
+            List<AnswerItem> enabledWrongAnswerItems = ReturnAllWrongEnabledAnswerItems();
             return enabledWrongAnswerItems.RandomOption();
         }
 

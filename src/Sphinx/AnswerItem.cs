@@ -149,17 +149,17 @@ namespace RalroLix.Sphinx
         {
             if (answerButton == null)
             {
-                answerButton = this.GetComponentInChildren<Button>() as Button;
+                answerButton = this.GetComponentInChildren<Button>();
             }
 
             if (answerTxt == null)
             {
-                answerTxt = this.GetComponentInChildren<TextMeshProUGUI>() as TextMeshProUGUI;
+                answerTxt = this.GetComponentInChildren<TextMeshProUGUI>();
             }
 
             if (this.answerGUI == null)
             {
-                answerGUI = GameObject.FindObjectOfType<AnswerGUI>() as AnswerGUI;
+                answerGUI = GameObject.FindObjectOfType<AnswerGUI>();
             }
         }
     }

@@ -109,7 +109,7 @@ namespace RalroLix.Sphinx
         {
             if (confirmPanel == null)
             {
-                confirmPanel = GetComponentInChildren<ConfirmPanel>() as ConfirmPanel;
+                confirmPanel = GetComponentInChildren<ConfirmPanel>();
             }
 
             // The list is rebuilt from children only when it is null; an empty list is left as is.
