@@ -40,10 +40,9 @@ public class InputFieldKeyboard : MonoBehaviour
 		if (inputFields.Any())
 		{
 			// True when at least one listed field holds focus; an empty list gives false.
-			List<TMP_InputField> focusedFields = (from i in inputFields
+			result = (from i in inputFields
 					where i.isFocused
-					select i).ToList();
-			result = focusedFields.Any();
+					select i).Any();
 		}
 		else
 		{

@@ -32,8 +32,7 @@ namespace RalroLix.Helpers
 		{
 			// A null result from empty JSON text is not assigned, so the previous settings stay in
 			// place.
-			SettingsDictionaries sl = JsonConvert.DeserializeObject<SettingsDictionaries>(jsonText);
-			LoadSettingsDictionaries(sl);
+			LoadSettingsDictionaries(JsonConvert.DeserializeObject<SettingsDictionaries>(jsonText));
 		}
 
 		public void LoadSettingsDictionaries(SettingsDictionaries settingsLists)

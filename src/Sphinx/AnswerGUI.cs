@@ -311,8 +311,7 @@ namespace RalroLix.Sphinx
 
         AnswerItem ReturnRandomWrongAnswerItem()
         {
-            List<AnswerItem> enabledWrongAnswerItems = ReturnAllWrongEnabledAnswerItems();
-            return enabledWrongAnswerItems.RandomOption();
+            return ReturnAllWrongEnabledAnswerItems().RandomOption();
         }
 
         void GetFriendHelp(HelperGUI helperGUI, HelperOption helperOption)

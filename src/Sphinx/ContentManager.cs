@@ -52,8 +52,7 @@ namespace RalroLix.Sphinx
             {
                 // LoadLevel returns the shared levelData field, so if a file is missing or empty,
                 // the previous level's data is added again.
-                LevelData levelData = LoadLevel(i);
-                levelDatas.Add(levelData);
+                levelDatas.Add(LoadLevel(i));
             }
         }
 
@@ -80,9 +79,7 @@ namespace RalroLix.Sphinx
         {
             if (!Tools.IsNullOrEmpty(jsonString))
             {
-                LevelData lessonData = JsonConvert.DeserializeObject<LevelData>(jsonString);
-
-                PrepareLesson(lessonData);
+                PrepareLesson(JsonConvert.DeserializeObject<LevelData>(jsonString));
             }
             else
             {

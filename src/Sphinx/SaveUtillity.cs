@@ -59,8 +59,7 @@ namespace RalroLix.Sphinx
 			if (debugOn) Debug.Log("Saving " + file + "\n" + serializedData);
 			
 			// Creating and closing the writer truncates or creates the file before the full write.
-			StreamWriter LoadFile = File.CreateText(file);
-			LoadFile.Close();
+			File.CreateText(file).Close();
             File.WriteAllText(file, serializedData);
 		}
 
@@ -79,13 +78,12 @@ namespace RalroLix.Sphinx
             string dataAsJson = File.ReadAllText (file);
 			if (debugOn) Debug.Log ("Loaded file: \n" + dataAsJson);
 
-			T serializedData;
 			// Deserialize returns null for a JSON text of "null".
-			serializedData = JsonConvert.DeserializeObject<T> (dataAsJson);
+			T loadedData = JsonConvert.DeserializeObject<T> (dataAsJson);
 
-			if (debugOn) Debug.Log ("Serialized data: \n" + JsonConvert.SerializeObject(serializedData, Formatting.Indented));
+			if (debugOn) Debug.Log ("Serialized data: \n" + JsonConvert.SerializeObject(loadedData, Formatting.Indented));
 
-			return serializedData != null ? serializedData : default(T);
+			return loadedData != null ? loadedData : default(T);
         }
 	}
 }

@@ -53,21 +53,18 @@ namespace RalroLix.Sphinx
 
             public CharacterSet ReturnCharacterSet(string description)
             {
-                CharacterSet characterSet = characterSets.FirstOrDefault(item => item.description == description);
-                return characterSet;
+                return characterSets.FirstOrDefault(item => item.description == description);
             }
 
 
             public SpeechSet ReturnSpeechSet(string description)
             {
-                SpeechSet speechSet = speechSets.FirstOrDefault(item => item.description == description);
-                return speechSet;
+                return speechSets.FirstOrDefault(item => item.description == description);
             }
 
             public SequenceSet ReturnSequenceSet(string description)
             {
-                SequenceSet sequenceSet = sequenceSets.FirstOrDefault(item => item.description == description);
-                return sequenceSet;
+                return sequenceSets.FirstOrDefault(item => item.description == description);
             }
 
         }
