@@ -210,7 +210,7 @@ namespace RalroLix.Examples.Helpers
             container.BindInstance(settings);
             container.Bind<LessonManager>().AsSingle();
             LessonManager lessons = container.Resolve<LessonManager>();
-            Console.WriteLine("level 1 node 5: " + lessons.ReturnLessonAssingByLevelAndUnit(1, 5).nodeTitle
+            Console.WriteLine("level 1 node 5: " + lessons.ReturnLessonAssignByLevelAndUnit(1, 5).nodeTitle
                 + ", lessons " + string.Join(",", lessons.ReturnAssignedNodeLessons(1, 5).Select(l => l.lessonId))
                 + "; lesson 2 has content " + lessons.ReturnLesson(1, 2).contentId
                 + "; lesson 9 is " + (lessons.ReturnLesson(1, 9) == null ? "missing" : "there"));

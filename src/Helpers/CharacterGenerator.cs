@@ -14,7 +14,7 @@ namespace RalroLix.Helpers{
 		/// <summary>
 		/// A resource path without extension, loaded through Unity Resources.
 		/// </summary>
-		public static void InitPerecntages(bool debug){
+		public static void InitPercentages(bool debug){
 			InitPercentages("Text/character_percentages", debug);
 		}
 
@@ -59,7 +59,7 @@ namespace RalroLix.Helpers{
 			// Loading is lazy on the first draw. When loading fails the list stays null, so every
 			// later call tries the file again.
 			if (characterPercentageList == null || !characterPercentageList.Any()){
-				InitPerecntages(false);
+				InitPercentages(false);
 			}
 			// A space is returned when no pool could be built; an empty pool throws an
 			// out-of-range exception.

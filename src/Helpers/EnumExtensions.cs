@@ -12,10 +12,9 @@ namespace RalroLix.Helpers
 			// returning a default.
 			return (T)Enum.Parse(typeof(T), value, false);
 		}
-		public static bool CheckEnum<Enum> (this string txt, params Enum[] values){
-			// The type parameter named Enum hides System.Enum here, so any enum type can be passed
-			// and the parse result is compared by value.
-			Enum converted = txt.ToEnum<Enum>(); 
+		public static bool CheckEnum<TEnum> (this string txt, params TEnum[] values){
+			// Any enum type can be passed, and the parse result is compared by value.
+			TEnum converted = txt.ToEnum<TEnum>(); 
 			return (values.Contains(converted)); 
 		}
 		public static Orientation ToOrientation(this Direction direction)

@@ -4,16 +4,16 @@ using UnityEngine;
 
 namespace RalroLix.Helpers {
 	public static class IModularExtentions{
-		public static void TakeAction<IModular, IAction>(this IModular modularClass, Action<IAction> action)
+		public static void TakeAction<TModular, TAction>(this TModular modularClass, Action<TAction> action)
 		{
 			if (modularClass == null || action == null)
 			{
 				Debug.LogWarning("ModularCLass.TakeAction null parameter");
 				return;
 			}
-			action((IAction)(object)modularClass);
+			action((TAction)(object)modularClass);
 		}
-		public static void Iterate<IModular, TAction>(this IList<IModular> list, Func<bool> condition, Action<TAction> taction)
+		public static void Iterate<TModular, TAction>(this IList<TModular> list, Func<bool> condition, Action<TAction> taction)
 		{
 			if (list == null)
 			{
@@ -22,7 +22,7 @@ namespace RalroLix.Helpers {
 			}
 			lock (list)
 			{
-				foreach (IModular item in list)
+				foreach (TModular item in list)
 				{
 					if (item == null)
 					{
@@ -34,7 +34,7 @@ namespace RalroLix.Helpers {
 					// may change between them.
 					if (condition() == true)
 					{
-						TakeAction<IModular, TAction>(item, taction);
+						TakeAction<TModular, TAction>(item, taction);
 					}
 				}
 			}

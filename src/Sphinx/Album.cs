@@ -141,7 +141,7 @@ namespace RalroLix.Sphinx
                 //if current collection has more content and background items
                 if (hasBackground && hasContent)
                     {
-                    albumItems[i].Init(contentManager.ReturnLeveDataByContentId(id),
+                    albumItems[i].Init(contentManager.ReturnLevelDataByContentId(id),
                                         backgroundManager.ReturnBackgroundById(id),
                                         (loginManager.activeUserData.ReturnLevelById(id).status == LevelStatus.incomplete.ToString() ? 
                                         AlbumItemState.empty : AlbumItemState.filled));

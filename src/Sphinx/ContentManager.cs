@@ -152,7 +152,7 @@ namespace RalroLix.Sphinx
             return !remainingItems.Any();
         }
 
-        public LevelData ReturnLeveDataByContentId(int contentId)
+        public LevelData ReturnLevelDataByContentId(int contentId)
         {
             // Returns null when no loaded level has that contentId.
             return levelDatas.FirstOrDefault(item => item.contentId == contentId);

@@ -290,7 +290,7 @@ namespace RalroLix.Tests
         {
             LessonManager lessons = Lessons();
 
-            Assert.Equal("Pyramids", lessons.ReturnLessonAssingByLevelAndUnit(1, 5).nodeTitle);
+            Assert.Equal("Pyramids", lessons.ReturnLessonAssignByLevelAndUnit(1, 5).nodeTitle);
             Assert.Equal(12, lessons.ReturnLesson(1, 2).contentId);
             Assert.Equal(new int?[] { 12, null, 11 }, lessons.ReturnAssignedNodeLessons(1, 5).Select(l => l?.contentId));
         }

@@ -31,7 +31,7 @@ namespace RalroLix.Client.old
 			}
 		}
 
-		public LessonAssign ReturnLessonAssingByLevelAndUnit(int level, int nodeId)
+		public LessonAssign ReturnLessonAssignByLevelAndUnit(int level, int nodeId)
 		{
 			// A missing level or node returns null from the first lookup, and the chained call
 			// then throws.
