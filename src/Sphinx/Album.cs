@@ -146,7 +146,7 @@ namespace RalroLix.Sphinx
                                         (loginManager.activeUserData.ReturnLevelById(id).status == LevelStatus.incomplete.ToString() ? 
                                         AlbumItemState.empty : AlbumItemState.filled));
                     }
-                albumItems[i].Show(hasBackground && hasContent, 0.3f);
+                albumItems[i].Show(hasBackground && hasContent, settings.itemShowDuration);
                 // Items appear one after another, itemShowDelay apart.
                 yield return new WaitForSeconds(settings.itemShowDelay);
                 }
@@ -163,7 +163,7 @@ namespace RalroLix.Sphinx
             foreach (AlbumItem item in albumItems)
                 {
                 if(item != null)
-                    item.Show(enable, 0.3f);
+                    item.Show(enable, settings.itemShowDuration);
                 }
             }
 
